@@ -5,10 +5,10 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Scene scene = args.Length == 1 && args[0] == "cheap" ? Scene.Cheap() : null;
+        Scene scene = args.Length != 1 ? null : args[0] == "cheap" ? Scene.Cheap() : args[0] == "better" ? Scene.Better() : null;
         if (scene == null)
         {
-            Console.Error.WriteLine("usage: dotnet run --project example -- cheap");
+            Console.Error.WriteLine("usage: dotnet run --project example -- cheap|better");
             return 2;
         }
         Console.Write(scene.Screen());

@@ -67,6 +67,77 @@ public class Scene
         return s.Begin();
     }
 
+    public static Scene Better()
+    {
+        var s = new Scene();
+        var manager = s.Add("manager", null, typeof(BetterGameManager)).GetComponent<BetterGameManager>();
+        s.music = s.Add("music", null, typeof(AudioSource), typeof(MusicManager)).GetComponent<AudioSource>();
+        var player = s.Add("player", null, typeof(Rigidbody));
+        s.playerSprite = s.Add("sprite", player, typeof(Animator)).GetComponent<Animator>();
+        // Crosses a 100-wide room in two seconds.
+        Set(player.AddComponent<Player>(), ("animator", s.playerSprite), ("moveSpeed", 50f));
+        s.Words = s.Add("words", null).transform;
+
+        // Prefab assets lie outside the scene: here under an inactive holder.
+        var prefabs = s.Add("prefabs", null);
+        prefabs.SetActive(false);
+        var word = s.Add("word", prefabs, typeof(RectTransform), typeof(TextMeshProUGUI), typeof(WordThing));
+        ((RectTransform)word.transform).sizeDelta = new Vector2(10, 10);
+        word.GetComponent<WordThing>().text = word.GetComponent<TextMeshProUGUI>();
+        word.GetComponent<TextMeshProUGUI>().color = new Color(1, 1, 1, 0);
+        var room = s.Add("room", prefabs, typeof(RectTransform), typeof(WordPanel));
+        ((RectTransform)room.transform).sizeDelta = new Vector2(100, 100);
+        var walls = new BoxCollider[4];
+        var bumpers = new RectTransform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            walls[i] = s.Add("wall", room, typeof(BoxCollider)).GetComponent<BoxCollider>();
+            walls[i].gameObject.SetActive(false);
+            var bumper = s.Add("bumper", room, typeof(RectTransform), typeof(BoxCollider));
+            bumper.GetComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            bumpers[i] = (RectTransform)bumper.transform;
+        }
+        Set(room.GetComponent<WordPanel>(), ("wordThingPrefab", word.GetComponent<WordThing>()), ("bounds", walls), ("bumpers", bumpers));
+
+        var ui = s.Add("ui", null, typeof(RectTransform));
+        var title = s.Add("title panel", ui);
+        s.Add("title", title, typeof(TextMeshProUGUI), typeof(TitleText));
+        s.Button("prev", title, manager.DecreaseStage);
+        s.Button("next", title, manager.IncreaseStage);
+        var butFirst = s.Add("but first", ui, typeof(ButFirstPanel));
+        s.Button("play", title, () => { title.SetActive(false); butFirst.SetActive(true); });
+        var intro = s.Text("intro", butFirst);
+        var startWord = s.Add("start word", butFirst, typeof(TextMeshProUGUI), typeof(StartWordText));
+        Set(startWord.GetComponent<StartWordText>(), ("text", startWord.GetComponent<TextMeshProUGUI>()));
+        var black = s.Add("black", butFirst, typeof(Image));
+        black.GetComponent<Image>().color = new Color(0, 0, 0);
+        black.SetActive(false);
+        Set(butFirst.GetComponent<ButFirstPanel>(), ("blackPanel", black), ("text", intro));
+        var targetText = s.Text("target", ui);
+        // The hint banner rests just above the screen and drops into it.
+        var info = s.Add("info", ui, typeof(RectTransform), typeof(InfoTextPanel));
+        info.transform.localPosition = new Vector3(0, ScreenTop + 30, 0);
+        Set(info.GetComponent<InfoTextPanel>(), ("text", s.Text("hint", info)), ("distanceToDrop", 60f), ("moveSpeed", 120f));
+        var winPanel = s.Add("win panel", ui, typeof(WinScreen));
+        Set(winPanel.GetComponent<WinScreen>(), ("timeText", s.Text("time", winPanel)), ("stepsText", s.Text("steps", winPanel)));
+        s.Button("menu", winPanel, () => { winPanel.SetActive(false); title.SetActive(true); });
+        var losePanel = s.Add("lose panel", ui);
+        s.Text("label", losePanel, "YOU GAVE UP");
+        s.Button("menu", losePanel, () => { losePanel.SetActive(false); title.SetActive(true); });
+        var fader = s.Add("fader", ui, typeof(RectTransform), typeof(Image), typeof(GameOverFader));
+        fader.GetComponent<Image>().color = new Color(0, 0, 0, 0);
+        Set(fader.GetComponent<GameOverFader>(), ("image", fader.GetComponent<Image>()), ("winColor", new Color(1, 1, 1)), ("loseColor", new Color(0.5f, 0, 0)));
+
+        Set(manager, ("gameCSVs", new[] { Stage("weather"), Stage("cats"), Stage("pizza") }),
+            ("targets", new[] { "lingerie", "pyramids", "volcanoes" }), ("targetText", targetText),
+            ("wordPanelPrefab", room.GetComponent<WordPanel>()), ("wordCanvas", s.Words),
+            ("LosePanel", losePanel), ("WinPanel", winPanel), ("colors", new[] { new Color(1, 0.8f, 0.4f), new Color(0.4f, 0.8f, 1) }));
+        butFirst.SetActive(false);
+        winPanel.SetActive(false);
+        losePanel.SetActive(false);
+        return s.Begin();
+    }
+
     public Scene Begin()
     {
         root.SetActive(true);

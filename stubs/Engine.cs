@@ -75,7 +75,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A box in its object's space: centre and size, turned with the object.</summary>
+    /// <summary>A closed box in its object's space: centre and size, turned with the object.</summary>
     public class BoxCollider : Component
     {
         public Vector3 center;
@@ -84,7 +84,7 @@ namespace UnityEngine
         internal bool Contains(Vector3 point)
         {
             Vector3 d = Quaternion.Inverse(transform.rotation) * (point - transform.position) - center;
-            return Mathf.Abs(d.x) < size.x / 2 && Mathf.Abs(d.y) < size.y / 2 && Mathf.Abs(d.z) < size.z / 2;
+            return Mathf.Abs(d.x) <= size.x / 2 && Mathf.Abs(d.y) <= size.y / 2 && Mathf.Abs(d.z) <= size.z / 2;
         }
     }
 
