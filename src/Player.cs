@@ -17,9 +17,9 @@ public class Player : MonoBehaviour
 
     private void Update()
     {
+        targetVel = Vector3.zero;
         if (!BetterGameManager.Instance.IsWinning)
         {
-            targetVel = Vector3.zero;
             // Absolute scale so the flip sign comes only from the last horizontal key.
             var scale = Mathf.Abs(animator.transform.localScale.x);
             if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow))
@@ -48,8 +48,7 @@ public class Player : MonoBehaviour
             }
         }
 
-        // Outside the not-winning branch, so after a win or loss the last velocity keeps applying;
-        // it only resets when input resumes.
+        // Outside the not-winning branch, so after a win or loss the player stops and stands.
         bool moving = targetVel.magnitude > 0;
         animator.SetBool("running", moving);
         // Normalised so diagonal movement is no faster than straight movement.

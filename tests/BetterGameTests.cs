@@ -92,4 +92,63 @@ public class BetterGameTests
             }
         }
     }
+
+    private static string PlayerLine(string screen) => screen.Split('\n').Single(l => l.StartsWith("player"));
+
+    [Fact]
+    public void EnteringTheTargetsRoomFadesOutAndShowsTheTimeAndEveryStepThenASecondGameStartsAfresh()
+    {
+        Scene scene = Play();
+        scene.Command("hold a 1.5");
+        scene.Command("hold d 1.5");
+        Assert.Contains("image fader", scene.Command("hold w 3.2"));
+
+        string won = scene.Command("wait 1.5");
+        Assert.Matches("\nin 0:0\\d:\\d{3}\nyou took 5 steps:\nWEATHER, RAIN, WEATHER, FASHION, and LINGERIE\n\\[menu\\]\n", won);
+        Assert.Contains("music off", won);
+        Assert.Empty(scene.Words.Cast<Transform>());
+        // The player stopped in the target's room and stays there.
+        Assert.Matches("player at x -?\\d+.0 z 15\\d.0, standing", won);
+        Assert.Equal(PlayerLine(won), PlayerLine(scene.Command("wait 1")));
+
+        scene.Command("click menu");
+        scene.Command("click play");
+        string again = scene.Command("wait 5");
+        Assert.Contains("player at x 0.0 z 0.0, standing", again);
+        Assert.Contains("\nWEATHER #FFCC66 x", again);
+        Assert.Equal(new[] { "weather" }, MazeManager.Route);
+    }
+
+    [Fact]
+    public void EscapeWhileWalkingFadesToTheLosePanelAndStopsTheMusic()
+    {
+        Scene scene = Play();
+        string fading = scene.Command("hold a esc 0.5");
+        Assert.Contains("image fader", fading);
+        Assert.DoesNotContain("YOU GAVE UP", fading);
+
+        string lost = scene.Command("wait 1");
+        Assert.Contains("\nYOU GAVE UP\n[menu]\n", lost);
+        Assert.Contains("standing\nmusic off", lost);
+        Assert.Empty(scene.Words.Cast<Transform>());
+        Assert.Equal(PlayerLine(lost), PlayerLine(scene.Command("wait 1")));
+        Assert.Contains("\nLINGERIE\n[prev]\n[next]\n[play]\n", scene.Command("click menu"));
+    }
+
+    [Fact]
+    public void TheMoveHintDropsInAtTheStartTheEscapeHintAfter20SecondsAndTheDeadEndHintInADeepestRoom()
+    {
+        Scene scene = Play();
+        Assert.Contains("\nW/A/S/D OR ARROW KEYS TO MOVE\n", scene.Screen());
+        Assert.DoesNotContain("W/A/S/D", scene.Command("wait 6"));
+        Assert.DoesNotContain("PRESS ESCAPE", scene.Command("wait 13"));
+        Assert.Contains("\nPRESS ESCAPE TO GIVE UP\n", scene.Command("wait 1"));
+
+        scene.Command("hold a 3.2");
+        Assert.Equal("umbrellas", MazeManager.CurrentStep.thisPlace);
+        string deadEnd = scene.Command("wait 0.5");
+        Assert.Contains("\nHINT: IT'S NOT THIS WAY\n", deadEnd);
+        Assert.DoesNotContain("PRESS ESCAPE", deadEnd);
+        Assert.Contains("\nPRESS ESCAPE TO GIVE UP\n", scene.Command("wait 7"));
+    }
 }
