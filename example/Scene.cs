@@ -45,22 +45,18 @@ public class Scene
         var startPanel = s.Add("start panel", null);
         s.Button("start", startPanel, manager.StartGame);
         var gamePanel = s.Add("game panel", null);
-        var fields = new List<(string, object)>
-        {
-            ("gameCSV", Stage("weather")), ("currentText", s.Text("current", gamePanel)),
-            ("destinationText", s.Text("destination", gamePanel)), ("startPanel", startPanel), ("gamePanel", gamePanel),
-        };
+        Set(manager, ("gameCSV", Stage("weather")), ("currentText", s.Text("current", gamePanel)),
+            ("destinationText", s.Text("destination", gamePanel)), ("startPanel", startPanel), ("gamePanel", gamePanel));
         foreach (Direction dir in new[] { Direction.WEST, Direction.NORTH, Direction.EAST, Direction.SOUTH })
         {
             var way = s.Button(dir.ToString().ToLower(), gamePanel, null).gameObject;
-            fields.Add((dir.ToString().ToLower() + "Button", Set(way.AddComponent<CheapMazeButton>(), ("text", s.Text("label", way)), ("dir", dir))));
+            Set(manager, (dir.ToString().ToLower() + "Button", Set(way.AddComponent<CheapMazeButton>(), ("text", s.Text("label", way)), ("dir", dir))));
         }
         var winPanel = s.Add("win panel", null);
-        fields.Add(("winPathText", s.Text("route", winPanel)));
+        Set(manager, ("winPathText", s.Text("route", winPanel)), ("winPanel", winPanel));
         s.Button("again", winPanel, manager.StartGame);
         var losePanel = s.Add("lose panel", null);
-        fields.AddRange(new (string, object)[] { ("winPanel", winPanel), ("losePanel", losePanel) });
-        Set(manager, fields.ToArray());
+        Set(manager, ("losePanel", losePanel));
         gamePanel.SetActive(false);
         winPanel.SetActive(false);
         losePanel.SetActive(false);
@@ -138,7 +134,7 @@ public class Scene
         return s.Begin();
     }
 
-    public Scene Begin()
+    private Scene Begin()
     {
         root.SetActive(true);
         FrameLoop.Frame();
