@@ -195,7 +195,7 @@ public class Scene
     private static void Show(Transform t, List<string> items)
     {
         GameObject g = t.gameObject;
-        if (!g.activeInHierarchy || t.position.y > ScreenTop)
+        if (!OnScreen(t))
         {
             return;
         }
@@ -220,9 +220,12 @@ public class Scene
         }
     }
 
+    /// <summary>Active in the hierarchy and not above the top of the screen.</summary>
+    private static bool OnScreen(Transform t) => t.gameObject.activeInHierarchy && t.position.y <= ScreenTop;
+
     private static Button Find(Transform t, string name)
     {
-        if (!t.gameObject.activeInHierarchy || t.position.y > ScreenTop)
+        if (!OnScreen(t))
         {
             return null;
         }
