@@ -129,7 +129,8 @@ public static class MazeManager
         MaxDistance = 0;
         Maze = new Dictionary<string, MazeEntry>();
 
-        string[] rows = tsv.Split('\n');
+        // A file's closing newlines leave no empty row behind.
+        string[] rows = tsv.TrimEnd('\n').Split('\n');
         // Row 0 is a header; the first data row is the starting word.
         root = rows[1].Split('\t')[0];
 
@@ -138,7 +139,7 @@ public static class MazeManager
         {
             string[] values = rows[i].Split('\t');
             Debug.Log("Adding '" + values[0] + "'");
-            // Duplicate words throw on Add, and a trailing blank line would fail parsing.
+            // Duplicate words throw on Add.
             Maze.Add(values[0], new MazeEntry(values));
             if (i == rows.Length-1)
             {

@@ -8,8 +8,8 @@ using Xunit;
 
 public class MazeTests
 {
-    private static MazeStep Load(string stage) =>
-        MazeManager.GenerateMaze(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", stage + ".tsv")));
+    private static MazeStep Load(string stage, string ending = "") =>
+        MazeManager.GenerateMaze(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", stage + ".tsv")) + ending);
 
     [Fact]
     public void LoadingAStageGivesTheStartWordItsWaysAndTheDeepestDistance()
@@ -23,6 +23,11 @@ public class MazeTests
         Assert.Equal(new[] { "rain", "fashion", "travel", "" },
             new[] { start.WordAt(Direction.WEST), start.WordAt(Direction.NORTH), start.WordAt(Direction.EAST), start.WordAt(Direction.SOUTH) });
         Assert.Equal(new[] { "weather" }, MazeManager.Route);
+
+        // A file saved with a closing newline loads the same maze.
+        Load("weather", "\n");
+        Assert.Equal(2, MazeManager.MaxDistance);
+        Assert.Equal(13, MazeManager.Maze.Count);
     }
 
     [Fact]
