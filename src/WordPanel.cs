@@ -34,17 +34,17 @@ public class WordPanel : MonoBehaviour
         // Walls sit just outside the panel; the long side adds both wall widths so corners close.
         // With width 100 and boundWidth 10, centres sit at 55 and length is 120.
         float offset = panelWidth / 2 + boundWidth / 2;
-        float disreganedLongSide = panelWidth + 2 * boundWidth;
+        float longSide = panelWidth + 2 * boundWidth;
 
         // Index order matches Direction: west, north, east, south.
         bounds[0].center = new Vector3(offset * -1, 0, 0);
         bounds[1].center = new Vector3(0, offset, 0);
         bounds[2].center = new Vector3(offset, 0, 0);
         bounds[3].center = new Vector3(0, offset * -1, 0);
-        bounds[0].size = new Vector3(boundWidth, disreganedLongSide, boundWidth);
-        bounds[1].size = new Vector3(disreganedLongSide, boundWidth, boundWidth);
-        bounds[2].size = new Vector3(boundWidth, disreganedLongSide, boundWidth);
-        bounds[3].size = new Vector3(disreganedLongSide, boundWidth, boundWidth);
+        bounds[0].size = new Vector3(boundWidth, longSide, boundWidth);
+        bounds[1].size = new Vector3(longSide, boundWidth, boundWidth);
+        bounds[2].size = new Vector3(boundWidth, longSide, boundWidth);
+        bounds[3].size = new Vector3(longSide, boundWidth, boundWidth);
 
         // Bumper positions assume a square panel, since width is used for the vertical offset too.
         bumpers[0].localPosition = new Vector3(-panelWidth / 2, panelWidth / 2, 0);
