@@ -114,9 +114,9 @@ public class WordPanel : MonoBehaviour
 
             // After the break, x is the first position past the left edge; its overhang is handed
             // on as this row's left overflow.
-            float rightWall = -panelRect.rect.width / 2;
+            float leftWall = -panelRect.rect.width / 2;
             float xWithRect = x + testRect.width / 2;
-            float overflow = rightWall - xWithRect;
+            float overflow = leftWall - xWithRect;
             if (i % 2 == 0) {
                 ZerothLeftOverflow = overflow;
             } else {
